@@ -1,47 +1,62 @@
 internal partial class Module
 {
+    [System.Runtime.InteropServices.DllImport("ssl")]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.PreserveSig | System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     public static extern unsafe int SSL_accept(ssl_st* p0);
+    [System.Runtime.InteropServices.DllImport("ssl")]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.PreserveSig | System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     public static extern unsafe void SSL_set_accept_state(ssl_st* p0);
+    [System.Runtime.InteropServices.DllImport("ssl")]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.PreserveSig | System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     public static extern unsafe int SSL_use_certificate_file(ssl_st* p0, sbyte* p1, int p2);
+    [System.Runtime.InteropServices.DllImport("ssl")]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.PreserveSig | System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     public static extern unsafe int SSL_use_RSAPrivateKey_file(ssl_st* p0, sbyte* p1, int p2);
+    [System.Runtime.InteropServices.DllImport("ssl")]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.PreserveSig | System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     public static extern unsafe int SSL_set_fd(ssl_st* p0, int p1);
+    [System.Runtime.InteropServices.DllImport("ssl")]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.PreserveSig | System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     public static extern unsafe ssl_method_st* SSLv23_server_method();
+    [System.Runtime.InteropServices.DllImport("ssl")]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.PreserveSig | System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     public static extern unsafe ssl_ctx_st* SSL_CTX_new(ssl_method_st* p0);
+    [System.Runtime.InteropServices.DllImport("ssl")]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.PreserveSig | System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     public static extern unsafe ssl_st* SSL_new(ssl_ctx_st* p0);
+    [System.Runtime.InteropServices.DllImport("libc")]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.PreserveSig | System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     public static extern unsafe uint accept(uint p0, sockaddr* p1, int* p2);
+    [System.Runtime.InteropServices.DllImport("ssl")]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.PreserveSig | System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     public static extern int SSL_library_init();
+    [System.Runtime.InteropServices.DllImport("ssl")]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.PreserveSig | System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     public static extern void SSL_load_error_strings();
+    [System.Runtime.InteropServices.DllImport("ssl")]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.PreserveSig | System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     public static extern unsafe int SSL_read(ssl_st* p0, void* p1, int p2);
+    [System.Runtime.InteropServices.DllImport("ssl")]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.PreserveSig | System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     public static extern unsafe int SSL_write(ssl_st* p0, void* p1, int p2);
+    [System.Runtime.InteropServices.DllImport("ssl")]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.PreserveSig | System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     public static extern unsafe int SSL_clear(ssl_st* p0);
+    [System.Runtime.InteropServices.DllImport("ssl")]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.PreserveSig | System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     public static extern unsafe int SSL_shutdown(ssl_st* p0);
@@ -50,16 +65,16 @@ internal partial class Module
     public static extern unsafe int o(void* p0, uint p1, void* p2);
     public static unsafe int ReadData(ssl_data_t* p)
     {
-        // The block holds three 32-bit fields: the session at offset 0, the buffer at 4 and the
-        // length at 8. Pointers are read as int, so this layout holds only in a 32-bit process.
+        // The block holds three fields: the session, the buffer and the length. They are read as
+        // ssl_data_t fields, so pointers keep their full width in a 64-bit process.
         // The OpenSSL result passes through unchanged: a byte count, or zero or less on failure.
-        return SSL_read((ssl_st*)*(int*)p, (void*)*(int*)((byte*)p + 4), *(int*)((byte*)p + 8));
+        return SSL_read(p->session, p->buffer, p->length);
     }
     public static unsafe int WriteData(ssl_data_t* p)
     {
         // Uses the same three-field layout as ReadData. The SSL_write result is returned as is, so
         // a caller must treat zero or less as failure rather than as a byte count.
-        return SSL_write((ssl_st*)*(int*)p, (void*)*(int*)((byte*)p + 4), *(int*)((byte*)p + 8));
+        return SSL_write(p->session, p->buffer, p->length);
     }
     public static unsafe int CloseSession(void* p)
     {
