@@ -99,9 +99,9 @@ internal partial class Module
         {
             // Code 0 ignores q.
             case 0:
-                return (void*)j;
+                return ServerContext;
             case 1:
-                return (void*)k((ssl_accept_t*)q);
+                return AcceptSession((ssl_accept_t*)q);
             case 2:
                 return (void*)WriteData((ssl_data_t*)q);
             case 3:
