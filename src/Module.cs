@@ -94,8 +94,7 @@ internal partial class Module
     /// </summary>
     public static unsafe void* _APM819(ushort p, void* q)
     {
-        int r = p;
-        switch (r)
+        switch (p)
         {
             // Code 0 ignores q.
             case 0:
